@@ -35,5 +35,5 @@ public class DataSaver : MonoBehaviour
     public static int l4b;
     public static int l4d;
 
-    public static float musicVolume;
+    public static float musicVolume = 1f;
 }

@@ -159,7 +159,7 @@ public class EndL3 : MonoBehaviour {
                                 "Do you enjoy dying and starting over?",
                                 "I’m really starting to think you must."
                             };
-                            emotions = new string[]{"cross", "frustrated", "cross", "sarcstic"};
+                            emotions = new string[]{"cross", "frustrated", "cross", "sarcastic"};
                             tones = new float[]{1.2f, 1.2f, 1.1f, 1};
                             DataSaver.shame = "died" + deathNumbers[Mathf.Min(PlayerHealth.numDeaths, 9)] + " yesterday";
                         }
