@@ -71,6 +71,7 @@ public class PlayerController : MonoBehaviour
 		}
 		else
 		{
+			knockbackSpeed = 0;
 			float walk = 0;
 			if(workingControls)
 			{

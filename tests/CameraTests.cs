@@ -27,6 +27,14 @@ public class CameraTests : SceneTest
         Near(new Vector2(0, 45), Quaternion.identity.GetCameraRotationToTarget(new Vector3(1, 0, 1), Vector3.up));
         Near(new Vector2(-45, 0), Quaternion.identity.GetCameraRotationToTarget(new Vector3(0, 1, 1), Vector3.up));
         Near(Vector2.zero, Quaternion.identity.GetCameraRotationToTarget(Vector3.zero, Vector3.up));
+
+        // Looking straight up or down, the camera still turns to the target upright.
+        foreach (Quaternion vertical in new[] { Quaternion.Euler(-90, 0, 0), Quaternion.Euler(90, 0, 0) })
+        {
+            Quaternion turned = vertical.ApplyCameraRotation(vertical.GetCameraRotationToTarget(Vector3.right, Vector3.up), Vector3.up);
+            Near(Vector3.right, turned * Vector3.forward);
+            Assert.True((turned * Vector3.up).y > 0);
+        }
     }
 
     [Fact]

@@ -140,6 +140,21 @@ public class HazardTests : SceneTest
     }
 
     [Fact]
+    public void A_spent_contact_knockback_leaves_no_speed_to_outweigh_the_sword_recoil()
+    {
+        MakeStalker();
+        player.transform.position = new Vector3(1, 0, 0);
+        stalker.SendMessage("OnTriggerStay2D", playerCollider);
+        Frames(20);
+        Assert.True(controller.knockbackSpot <= 0);
+
+        player.transform.position = stalker.transform.position + new Vector3(-1, 0, 0);
+        stalker.SendMessage("OnTriggerStay2D", Sword());
+        Host.Frame();
+        Assert.Equal((2f, -1f, -2f), (controller.knockbackSpeed, controller.knockbackDirection, body.velocity.x));
+    }
+
+    [Fact]
     public void Ground_turns_the_stalker_only_while_it_is_calm()
     {
         MakeStalker();

@@ -88,10 +88,10 @@ namespace Cinemachine.Utility
             {
                 var currentDirH = Vector3.forward.ProjectOntoPlane(desiredUp);
                 // Forward lies along up here and has no horizontal part, so a perpendicular axis
-                // is borrowed to give pan a reference.
+                // is borrowed to give pan a reference: looking up borrows down, looking down up.
                 if (currentDirH.AlmostZero())
                 {
-                    if (Vector3.Dot(currentDirH, desiredUp) > 0)
+                    if (Vector3.Dot(Vector3.forward, desiredUp) > 0)
                         currentDirH = Vector3.down.ProjectOntoPlane(desiredUp);
                     else
                         currentDirH = Vector3.up.ProjectOntoPlane(desiredUp);
