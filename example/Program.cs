@@ -151,7 +151,9 @@ static class Program
 
         player.transform.position = beacon.transform.position;
         Input.Press(KeyCode.LeftShift);
+        Host.Frame();
         beacon.SendMessage("OnTriggerStay2D", playerCollider);
+        Input.Release(KeyCode.LeftShift);
         Host.Frame();
         Console.WriteLine($"Shift at the beacon: lit {beaconAnimator.GetBool("lit")}, health {health.health}, controls {controller.workingControls}");
         Console.WriteLine($"Rated: l1b {DataSaver.l1b}, l1d {DataSaver.l1d}, l1p {DataSaver.l1p}, sparks perfect {DataSaver.baublesPerf}, deaths perfect {DataSaver.deathsPerf}, onLevel {DataSaver.onLevel}, perfection {DataSaver.perfection}");

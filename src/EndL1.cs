@@ -17,6 +17,7 @@ public class EndL1 : MonoBehaviour
     Animator myAnimator;
 
     bool finished;
+    bool shiftDown;
 
     string[] narration;
     string[] emotions;
@@ -33,13 +34,13 @@ public class EndL1 : MonoBehaviour
 
     /// <summary>
     /// Fires every physics step while the player overlaps the beacon; the key check then picks out
-    /// the frame Shift is pressed.
+    /// the steps while Shift is down.
     /// </summary>
     private void OnTriggerStay2D(Collider2D other)
     {
         if (other.CompareTag("Player"))
         {
-            if (Input.GetKeyDown(KeyCode.LeftShift) || Input.GetKeyDown(KeyCode.RightShift))
+            if (shiftDown)
             {
                 // Only allowed once, and only while no other dialogue is running, so talking can't
                 // be cut off.
@@ -169,6 +170,16 @@ public class EndL1 : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        // Shift counts as down from its press until its release, so a press made in a frame with no
+        // physics step still reaches OnTriggerStay2D.
+        if (Input.GetKeyDown(KeyCode.LeftShift) || Input.GetKeyDown(KeyCode.RightShift))
+        {
+            shiftDown = true;
+        }
+        else if (Input.GetKeyUp(KeyCode.LeftShift) || Input.GetKeyUp(KeyCode.RightShift))
+        {
+            shiftDown = false;
+        }
         // Runs every frame once dialogue has ended, so the three files are rewritten and the
         // leveling flag set repeatedly until the scene changes.
         if (speakerScript.toSpeak.Length == 0 && finished)

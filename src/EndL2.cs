@@ -17,6 +17,7 @@ public class EndL2 : MonoBehaviour
     Animator myAnimator;
 
     bool finished;
+    bool shiftDown;
 
     string[] narration;
     string[] emotions;
@@ -32,14 +33,14 @@ public class EndL2 : MonoBehaviour
     }
 
     /// <summary>
-    /// Fires every physics step while the player overlaps the beacon; only the step where Shift is
-    /// pressed goes further.
+    /// Fires every physics step while the player overlaps the beacon; only a step while Shift is
+    /// down goes further.
     /// </summary>
     private void OnTriggerStay2D(Collider2D other)
     {
         if (other.CompareTag("Player"))
         {
-            if (Input.GetKeyDown(KeyCode.LeftShift) || Input.GetKeyDown(KeyCode.RightShift))
+            if (shiftDown)
             {
                 // Unlike level 1 there is no check for running dialogue, so a press while lines
                 // are still playing replaces them.
@@ -166,6 +167,16 @@ public class EndL2 : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        // Shift counts as down from its press until its release, so a press made in a frame with no
+        // physics step still reaches OnTriggerStay2D.
+        if (Input.GetKeyDown(KeyCode.LeftShift) || Input.GetKeyDown(KeyCode.RightShift))
+        {
+            shiftDown = true;
+        }
+        else if (Input.GetKeyUp(KeyCode.LeftShift) || Input.GetKeyUp(KeyCode.RightShift))
+        {
+            shiftDown = false;
+        }
         // Once dialogue ends this runs every frame, saving again and again until the leveling
         // animation changes the scene.
         if (speakerScript.toSpeak.Length == 0 && finished)

@@ -21,6 +21,7 @@ public class EndL3 : MonoBehaviour {
 
 	private Animator myAnimator;
 	private bool finished;
+	private bool shiftDown;
 
 	private string[] narration;
 	private string[] emotions;
@@ -47,13 +48,13 @@ public class EndL3 : MonoBehaviour {
 
 
 	/// <summary>
-	/// Stay rather than Enter, so the Shift press is checked every physics step while the player
-	/// stands inside; GetKeyDown is true for one frame only, so a press can be missed if no physics
-	/// step falls on that frame.
+	/// Stay rather than Enter, so Shift is checked every physics step while the player stands
+	/// inside; Update keeps it down until its release, so a press is seen even if no physics step
+	/// falls on that frame.
 	/// </summary>
 	void OnTriggerStay2D(Collider2D other) {
 		if (other.CompareTag ("Player")) {
-            if (Input.GetKeyDown(KeyCode.LeftShift) || Input.GetKeyDown(KeyCode.RightShift)) {
+            if (shiftDown) {
                 // The finished flag makes the rating, the save and the speech happen once, even if
                 // Shift is pressed again while still in the trigger.
                 if (!finished) {
@@ -192,6 +193,13 @@ public class EndL3 : MonoBehaviour {
 
 
 	void Update () {
+		// Shift counts as down from its press until its release, so a press made in a frame with no
+		// physics step still reaches OnTriggerStay2D.
+		if (Input.GetKeyDown(KeyCode.LeftShift) || Input.GetKeyDown(KeyCode.RightShift)) {
+			shiftDown = true;
+		} else if (Input.GetKeyUp(KeyCode.LeftShift) || Input.GetKeyUp(KeyCode.RightShift)) {
+			shiftDown = false;
+		}
 		// An empty toSpeak means the speech has ended. This keeps running every frame after that,
 		// so the files are rewritten and the animator bool set again on each frame.
 		if (speakerScript.toSpeak.Length == 0 && finished) {

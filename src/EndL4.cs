@@ -21,6 +21,7 @@ public class EndL4 : MonoBehaviour {
 
 	private Animator myAnimator;
 	private bool finished;
+	private bool shiftDown;
 
 	private string[] narration;
 	private string[] emotions;
@@ -58,7 +59,7 @@ public class EndL4 : MonoBehaviour {
 
     void OnTriggerStay2D(Collider2D other) {
 		if (other.CompareTag ("Player")) {
-			if (Input.GetKeyDown(KeyCode.LeftShift) || Input.GetKeyDown(KeyCode.RightShift))
+			if (shiftDown)
             {
 				// Also waits until any current speech has finished, so a running line is not cut
 				// off by the ending.
@@ -232,6 +233,13 @@ public class EndL4 : MonoBehaviour {
 
 
 	void Update () {
+		// Shift counts as down from its press until its release, so a press made in a frame with no
+		// physics step still reaches OnTriggerStay2D.
+		if (Input.GetKeyDown(KeyCode.LeftShift) || Input.GetKeyDown(KeyCode.RightShift)) {
+			shiftDown = true;
+		} else if (Input.GetKeyUp(KeyCode.LeftShift) || Input.GetKeyUp(KeyCode.RightShift)) {
+			shiftDown = false;
+		}
 		if (finished) {
 			// While the speech runs, the field of view grows by camScroll each frame and stops at
 			// camMax. Because it depends on frame rate, the zoom speed changes with FPS.

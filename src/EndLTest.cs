@@ -19,6 +19,7 @@ public class EndLTest : MonoBehaviour {
 
 	private Animator myAnimator;
 	private bool finished;
+	private bool shiftDown;
 
 	public string nextLevel;
 	private string[] narration;
@@ -36,7 +37,7 @@ public class EndLTest : MonoBehaviour {
 	void OnTriggerStay2D(Collider2D other) {
 		if (other.CompareTag ("Player")) {
 			// Only left Shift is accepted here, unlike the later end triggers.
-			if (Input.GetKeyDown (KeyCode.LeftShift)) {
+			if (shiftDown) {
 				if (!finished) {
 					finished = true;
 					myPlayerHealth.health = myPlayerHealth.maxHealth;
@@ -130,6 +131,13 @@ public class EndLTest : MonoBehaviour {
 
 
 	void Update () {
+		// Shift counts as down from its press until its release, so a press made in a frame with no
+		// physics step still reaches OnTriggerStay2D.
+		if (Input.GetKeyDown (KeyCode.LeftShift)) {
+			shiftDown = true;
+		} else if (Input.GetKeyUp (KeyCode.LeftShift)) {
+			shiftDown = false;
+		}
 		if (speakerScript.toSpeak.Length == 0 && finished) {
             // Deaths are reset just before the load, so each level counts its own deaths; the
             // saved l1d keeps this level's count.

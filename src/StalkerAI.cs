@@ -94,6 +94,7 @@ public class StalkerAI : MonoBehaviour
 			else
 			{
 				angered = false;
+				myAnimator.SetBool("angered", false);
 			}
 			
 			// dying latches, so the death sound and animation start once; later the whole block is

@@ -41,6 +41,13 @@ public class BeaconTests : SceneTest
     public void Beacon_rates_the_level_speaks_then_saves_and_levels()
     {
         GameObject beacon = Beacon(typeof(EndL1), 2, 0, true);
+        Input.Press(KeyCode.LeftShift);
+        Host.Frame();
+        Input.Release(KeyCode.LeftShift);
+        Host.Frame();
+        beacon.SendMessage("OnTriggerStay2D", playerCollider);
+        Assert.False(beacon.GetComponent<Animator>().GetBool("lit"));
+
         Shift(beacon, playerCollider);
         Assert.Equal(3, health.health);
         Assert.False(controller.workingControls);
@@ -91,7 +98,7 @@ public class BeaconTests : SceneTest
     public void Level_three_spirit_is_sarcastic_on_the_fun_speech()
     {
         Shift(Beacon(typeof(EndL3), 2, 1, false), playerCollider);
-        while (speaker.chunkOfDialogue < 3)
+        for (int i = 0; i < 10 && speaker.chunkOfDialogue < 3; i++)
             Press(KeyCode.Space);
         Host.Frame();
         Assert.True(spirit.GetBool("sarcastic"));

@@ -90,11 +90,16 @@ public abstract class SceneTest : IDisposable
         Host.Frame();
     }
 
-    /// <summary>Delivers a trigger contact while Shift is down, as inside a beacon.</summary>
+    /// <summary>
+    /// Presses Shift for a frame that brings no trigger contact, as when no physics step falls on it,
+    /// then delivers the next step's contact, as inside a beacon, and lets Shift go.
+    /// </summary>
     protected static void Shift(GameObject beacon, Collider2D other, KeyCode key = KeyCode.LeftShift)
     {
         Input.Press(key);
+        Host.Frame();
         beacon.SendMessage("OnTriggerStay2D", other);
+        Input.Release(key);
         Host.Frame();
     }
 
