@@ -159,7 +159,6 @@ public class BossFight : MonoBehaviour
         if (other.CompareTag ("Player") && stage >= 1 && speaking == false) {   
             PlayerController otherScript = other.attachedRigidbody.gameObject.GetComponent<PlayerController>();
             Rigidbody2D otherBody = other.attachedRigidbody;
-            Transform otherTransform = other.attachedRigidbody.gameObject.GetComponent<Transform>();
             PlayerHealth otherHealth = other.attachedRigidbody.gameObject.GetComponent<PlayerHealth>();
             if (otherHealth.iSpot <= 0) {
                 otherHealth.iSpot = otherHealth.iTime;
@@ -287,7 +286,7 @@ public class BossFight : MonoBehaviour
         Transform circleTransform = circle.GetComponent<Transform>();
         circleTransform.Rotate (new Vector3 (0, 0, 180));
         // This flash is not tracked and does not follow the boss.
-        GameObject makeFlash = Instantiate (flash, myTransform.position, Quaternion.identity);
+        Instantiate (flash, myTransform.position, Quaternion.identity);
     }
 
     public void fireUpLeft() {
@@ -297,7 +296,7 @@ public class BossFight : MonoBehaviour
         circleScript.bulletDirection = new Vector2 (-1, 1);
         Transform circleTransform = circle.GetComponent<Transform>();
         circleTransform.Rotate (new Vector3 (0, 0, 135));
-        GameObject makeFlash = Instantiate (flash, myTransform.position, Quaternion.identity);
+        Instantiate (flash, myTransform.position, Quaternion.identity);
     }
 
     public void fireUp() {
@@ -307,7 +306,7 @@ public class BossFight : MonoBehaviour
         circleScript.bulletDirection = new Vector2 (0, 1);
         Transform circleTransform = circle.GetComponent<Transform>();
         circleTransform.Rotate (new Vector3 (0, 0, 90));
-        GameObject makeFlash = Instantiate (flash, myTransform.position, Quaternion.identity);
+        Instantiate (flash, myTransform.position, Quaternion.identity);
     }
 
     public void fireUpRight() {
@@ -317,7 +316,7 @@ public class BossFight : MonoBehaviour
         circleScript.bulletDirection = new Vector2 (1, 1);
         Transform circleTransform = circle.GetComponent<Transform>();
         circleTransform.Rotate (new Vector3 (0, 0, 45));
-        GameObject makeFlash = Instantiate (flash, myTransform.position, Quaternion.identity);
+        Instantiate (flash, myTransform.position, Quaternion.identity);
     }
 
     public void fireRight() {
@@ -327,7 +326,7 @@ public class BossFight : MonoBehaviour
         circleScript.bulletDirection = new Vector2 (1, 0);
         Transform circleTransform = circle.GetComponent<Transform>();
         circleTransform.Rotate (new Vector3 (0, 0, 0));
-        GameObject makeFlash = Instantiate (flash, myTransform.position, Quaternion.identity);
+        Instantiate (flash, myTransform.position, Quaternion.identity);
     }
 
     public void fireDownRight() {
@@ -337,7 +336,7 @@ public class BossFight : MonoBehaviour
         circleScript.bulletDirection = new Vector2 (1, -1);
         Transform circleTransform = circle.GetComponent<Transform>();
         circleTransform.Rotate (new Vector3 (0, 0, 315));
-        GameObject makeFlash = Instantiate (flash, myTransform.position, Quaternion.identity);
+        Instantiate (flash, myTransform.position, Quaternion.identity);
     }
 
     public void fireDown() {
@@ -347,7 +346,7 @@ public class BossFight : MonoBehaviour
         circleScript.bulletDirection = new Vector2 (0, -1);
         Transform circleTransform = circle.GetComponent<Transform>();
         circleTransform.Rotate (new Vector3 (0, 0, 270));
-        GameObject makeFlash = Instantiate (flash, myTransform.position, Quaternion.identity);
+        Instantiate (flash, myTransform.position, Quaternion.identity);
     }
 
     public void fireDownLeft() {
@@ -357,7 +356,7 @@ public class BossFight : MonoBehaviour
         circleScript.bulletDirection = new Vector2 (-1, -1);
         Transform circleTransform = circle.GetComponent<Transform>();
         circleTransform.Rotate (new Vector3 (0, 0, 225));
-        GameObject makeFlash = Instantiate (flash, myTransform.position, Quaternion.identity);
+        Instantiate (flash, myTransform.position, Quaternion.identity);
     }
 
     /// <summary>

@@ -35,7 +35,6 @@ public class BulletMotion : MonoBehaviour
         if (other.CompareTag ("Player")) {
             PlayerController otherScript = other.attachedRigidbody.gameObject.GetComponent<PlayerController>();
             Rigidbody2D otherBody = other.attachedRigidbody;
-            Transform otherTransform = other.attachedRigidbody.gameObject.GetComponent<Transform>();
             PlayerHealth otherHealth = other.attachedRigidbody.gameObject.GetComponent<PlayerHealth>();
             if (otherHealth.iSpot <= 0) {
                 otherHealth.iSpot = otherHealth.iTime;
@@ -52,7 +51,7 @@ public class BulletMotion : MonoBehaviour
         // A sword passes through without ending the bullet. Anything else, including the player,
         // spawns a flash and destroys the bullet.
         if (!other.CompareTag ("PlayerAttack")) {
-            GameObject makeFlash = Instantiate (flash, myTransform.position, Quaternion.identity);
+            Instantiate (flash, myTransform.position, Quaternion.identity);
             Destroy (gameObject);
         }
     }

@@ -140,9 +140,7 @@ public class SawMotion : MonoBehaviour
             // Only one flash is made; Update keeps it on the blade afterwards.
             if (flashPosition == null)
             {
-                GameObject flashObj;
-
-                flashObj = Instantiate(flash, transform.position, Quaternion.identity);
+                GameObject flashObj = Instantiate(flash, transform.position, Quaternion.identity);
 
                 flashPosition = flashObj.GetComponent<Transform>();
             }

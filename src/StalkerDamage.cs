@@ -50,7 +50,7 @@ public class StalkerDamage : MonoBehaviour
 				
 				//It might be useful to have a custom transform for object spawning. May end up saving head space. Might lag more.
 				Transform otherFlash = myStalkerAI.flashPoint.GetComponent<Transform>();
-				GameObject temp = Object.Instantiate(flash, otherFlash);
+				Object.Instantiate(flash, otherFlash);
 				otherController.knockbackSpeed = knockbackSpeedCaused;
 				otherController.knockbackSpot = knockbackDurationCaused;
 				other2.velocity = new Vector2(other2.velocity.x, knockbackBounceCaused);
@@ -85,7 +85,7 @@ public class StalkerDamage : MonoBehaviour
 				
 				//It might be useful to have a custom transform for object spawning. May end up saving head space. Might lag more.
 				Transform otherFlash = myStalkerAI.flashPoint.GetComponent<Transform>();
-				GameObject temp = Object.Instantiate(flash, otherFlash);
+				Object.Instantiate(flash, otherFlash);
 				PlayerController playerControl = player.GetComponent<PlayerController>();
 				// Only raises the player's recoil time, never shortens a longer knockback already
 				// running.

@@ -52,7 +52,7 @@ public class TurretFires : MonoBehaviour
                 Transform flip = newBullet.GetComponent<Transform>();
                 flip.Rotate(0, 0, 180);
             }
-            GameObject createFlash = Instantiate(flash, firePosition, Quaternion.identity);
+            Instantiate(flash, firePosition, Quaternion.identity);
         }
     }
 }
