@@ -46,7 +46,7 @@ public class BulletMotion : MonoBehaviour
             otherBody.velocity = new Vector2(otherBody.velocity.x, knockbackBounceCaused);
             // The push uses the raw x component, so a vertical bullet gives 0 and a diagonal one
             // about 0.71 rather than plus or minus 1.
-            otherScript.knockbackDirection = (bulletDirection.x);
+            otherScript.knockbackDirection = bulletDirection.x;
         }
         // A sword passes through without ending the bullet. Anything else, including the player,
         // spawns a flash and destroys the bullet.

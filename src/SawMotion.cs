@@ -53,7 +53,7 @@ public class SawMotion : MonoBehaviour
 
         myAudio = gameObject.GetComponent<AudioSource>();
 
-        spot1Pos = (Vector2)spot1.GetComponent<Transform>().position;
+        spot1Pos = spot1.GetComponent<Transform>().position;
         spot2Pos = spot2.GetComponent<Transform>().position;
 
         // Snaps to spot1 so the first hang begins there whatever the placed position.
