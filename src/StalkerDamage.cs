@@ -36,8 +36,8 @@ public class StalkerDamage : MonoBehaviour
 				// Components are read from the attached rigidbody's object, so the player's
 				// colliders may sit on children.
 				PlayerController otherController = other.attachedRigidbody.gameObject.GetComponent<PlayerController>();
-				Rigidbody2D other2 = other.attachedRigidbody;
-				Transform flashPoint = other.attachedRigidbody.gameObject.GetComponent<Transform>();
+				Rigidbody2D otherBody = other.attachedRigidbody;
+				Transform otherTransform = other.attachedRigidbody.gameObject.GetComponent<Transform>();
 				PlayerHealth otherHealth = other.attachedRigidbody.gameObject.GetComponent<PlayerHealth>();
 				// Damage respects the player's invulnerability window, but the flash and knockback
 				// below apply on every stay step.
@@ -53,16 +53,16 @@ public class StalkerDamage : MonoBehaviour
 				Object.Instantiate(flash, otherFlash);
 				otherController.knockbackSpeed = knockbackSpeedCaused;
 				otherController.knockbackSpot = knockbackDurationCaused;
-				other2.velocity = new Vector2(other2.velocity.x, knockbackBounceCaused);
+				otherBody.velocity = new Vector2(otherBody.velocity.x, knockbackBounceCaused);
 				// Pushes the player away from the enemy along x.
-				otherController.knockbackDirection = Mathf.Sign(flashPoint.position.x - myTransform.position.x);
+				otherController.knockbackDirection = Mathf.Sign(otherTransform.position.x - myTransform.position.x);
 			}
 			else if(other.CompareTag("PlayerAttack"))
 			{
 				GameObject player = other.attachedRigidbody.gameObject;
 				SwordController playerSword = player.GetComponentInChildren<SwordController>();
-				Rigidbody2D player2 = player.GetComponent<Rigidbody2D>();
-				Transform flashPoint = player.GetComponent<Transform>();
+				Rigidbody2D playerBody = player.GetComponent<Rigidbody2D>();
+				Transform playerTransform = player.GetComponent<Transform>();
 				// iSpot is reset to iTime, so one swing held in the trigger deals damage once per
 				// window.
 				if(myStalkerAI.iSpot <= 0)
@@ -70,9 +70,9 @@ public class StalkerDamage : MonoBehaviour
 					myStalkerAI.iSpot = myStalkerAI.iTime;
 					myStalkerAI.health -= playerSword.damage;
 					myStalkerAI.knockbackSpot = knockbackDurationTaken;
-					myRigidbody.velocity = new Vector2(player2.velocity.x, knockbackBounceTaken);
+					myRigidbody.velocity = new Vector2(playerBody.velocity.x, knockbackBounceTaken);
 					myStalkerAI.knockbackSpeed = knockbackSpeedTaken;
-					myStalkerAI.knockbackDirection = Mathf.Sign(myTransform.position.x - flashPoint.position.x);
+					myStalkerAI.knockbackDirection = Mathf.Sign(myTransform.position.x - playerTransform.position.x);
 					// The hurt sound is skipped on the killing blow, leaving the channel for the
 					// death sound.
 					if(!myAudio.isPlaying && myStalkerAI.health > 0)
@@ -96,9 +96,9 @@ public class StalkerDamage : MonoBehaviour
 				// Applies sword recoil only if no stronger knockback is active.
 				if(Mathf.Abs(playerControl.knockbackSpeed) <= playerSword.recoilSpeed)
 				{
-					player2.velocity = new Vector2(player2.velocity.x, playerSword.recoilBounce);
+					playerBody.velocity = new Vector2(playerBody.velocity.x, playerSword.recoilBounce);
 					playerControl.knockbackSpeed = playerSword.recoilSpeed;
-					playerControl.knockbackDirection = Mathf.Sign(flashPoint.position.x - myTransform.position.x);
+					playerControl.knockbackDirection = Mathf.Sign(playerTransform.position.x - myTransform.position.x);
 					Debug.Log(playerControl.knockbackDirection);
 				}
 			}

@@ -20,16 +20,16 @@ public class SwordSound : MonoBehaviour
 		if(!myAudio.isPlaying)
 		{
 			// The upper bound is exclusive, so this picks 1 to 4.
-			int temp = Random.Range(1, 5);
-			if(temp == 1)
+			int swing = Random.Range(1, 5);
+			if(swing == 1)
 			{
 				myAudio.clip = swing1;
 			}
-			else if(temp == 2)
+			else if(swing == 2)
 			{
 				myAudio.clip = swing2;
 			}
-			else if(temp == 3)
+			else if(swing == 3)
 			{
 				myAudio.clip = swing3;
 			}
